@@ -217,7 +217,7 @@ namespace TabControl
         /// </summary>
         public override bool AddChild(IControl control)
         {
-            ContainerControl.ContainerControl containerControl = GetActiviteContainer();
+            ContainerControl.ContainerControl containerControl = GetActiveContainer();
 
             return containerControl.AddChild(control);
         }
@@ -229,7 +229,7 @@ namespace TabControl
         }
         public void RemoveTabPage()
         {
-            // At least one page is always kept. GetActiviteContainer and AddChild index
+            // At least one page is always kept. GetActiveContainer and AddChild index
             // ContainerList by the current selection and need a page to exist.
             if (UiTabcontrol.TabPageCount <= 1)
             {
@@ -288,7 +288,7 @@ namespace TabControl
 
         public override GameObject GetMountPoint()
         {
-            ContainerControl.ContainerControl containerControl = GetActiviteContainer();
+            ContainerControl.ContainerControl containerControl = GetActiveContainer();
 
             return containerControl.gameObject;
         }
@@ -304,7 +304,7 @@ namespace TabControl
         }
         #endregion
 
-        private ContainerControl.ContainerControl GetActiviteContainer()
+        private ContainerControl.ContainerControl GetActiveContainer()
         {
             // CurrentSelectedIndex comes from UiTabcontrol. If it is outside ContainerList, the
             // indexer throws an out-of-range exception before the null check is reached.
