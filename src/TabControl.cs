@@ -217,9 +217,7 @@ namespace TabControl
         /// </summary>
         public override bool AddChild(IControl control)
         {
-            ContainerControl.ContainerControl containerControl = GetActiveContainer();
-
-            return containerControl.AddChild(control);
+            return GetActiveContainer().AddChild(control);
         }
         #region 创建和移除
 
@@ -251,8 +249,7 @@ namespace TabControl
             // option and container skins, which deserialized data would otherwise carry.
             if (_isNeedSkin)
             {
-                var skins = new TabControlOptionSkinSuite();
-                skins.ApplyNewSkin(option.gameObject);
+                new TabControlOptionSkinSuite().ApplyNewSkin(option.gameObject);
             }
 
             OptionList.Add(option); //保存下来，便于反序列化时设置
@@ -270,8 +267,7 @@ namespace TabControl
 
             if (_isNeedSkin)
             {
-                var skins = new ContainerSkinSuite();
-                skins.ApplyNewSkin(containerGo);
+                new ContainerSkinSuite().ApplyNewSkin(containerGo);
             }
 
             ContainerList.Add(containerControl);
@@ -288,9 +284,7 @@ namespace TabControl
 
         public override GameObject GetMountPoint()
         {
-            ContainerControl.ContainerControl containerControl = GetActiveContainer();
-
-            return containerControl.gameObject;
+            return GetActiveContainer().gameObject;
         }
 
         public void HideTabPage(int index)
@@ -432,8 +426,7 @@ namespace TabControl
             }
 
 
-            var TabcontrolCreator = new TabControlCreator();
-            var controlTemplate = TabcontrolCreator.Create();
+            var controlTemplate = new TabControlCreator().Create();
 
             _tabcontrol = controlTemplate.AddComponentAndInitialize<TabControl>();
             // The option background and both navigation buttons are mounted as child controls at
