@@ -242,8 +242,8 @@ namespace TabControl
             // Each new page's Toggle is wrapped as a UnityToggle control and its container as a
             // ContainerControl. OptionList and ContainerList then keep the same order as the pages
             // inside UiTabcontrol.
-            var Factory = Autofac.DependencyInjection.Container.ResolveKeyed<IControlFactory>("UnityToggle");
-            var option = (UnityToggle.UnityToggle)Factory.Mount(tabPage.Option.gameObject); //将option动态生成的Toggle挂载为Toggle控件
+            var factory = Autofac.DependencyInjection.Container.ResolveKeyed<IControlFactory>("UnityToggle");
+            var option = (UnityToggle.UnityToggle)factory.Mount(tabPage.Option.gameObject); //将option动态生成的Toggle挂载为Toggle控件
 
             // The flag is true only after OnDeserialized. Pages added from then on get the default
             // option and container skins, which deserialized data would otherwise carry.
